@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class TestSCGlow : MonoBehaviour {
+	private Glow11.Glow11 glow11;
+	
+	void Start () {
+		glow11 = gameObject.GetComponent<Glow11.Glow11>();
+	}
+	
+	/// <summary>
+	/// Hands the source frame to the glow renderer; nothing is written to destination here.
+	/// </summary>
+	void OnRenderImage (RenderTexture source, RenderTexture destination) {
+		var result = source;
+		glow11.RenderGlow(result);
+	}
+}
