@@ -9,9 +9,33 @@ public class LevelGen : MonoBehaviour {
 public GameObject nodePrefab;
 public GameObject linkPrefab;
 
+	private System.Collections.Generic.List<Packet> packetPool = new System.Collections.Generic.List<Packet>();
+
 	// Use this for initialization
 	void Start () {
 	
+	}
+
+	/// <summary>
+	/// Reuses an idle packet from the pool, or makes a new one, and sends it towards targetPoint.
+	/// </summary>
+	public Packet SpawnPacketFromPool(Vector3 pos, Quaternion rot, PacketPayload payload, int id, Node target, Vector3 targetPoint, Link link)
+	{
+		Packet p = packetPool.Find(idle => !idle.gameObject.activeSelf);
+		if(p == null)
+		{
+			p = ((GameObject)Instantiate(target.PacketPrefab)).GetComponent<Packet>();
+			packetPool.Add(p);
+		}
+		p.transform.position = pos;
+		p.transform.rotation = rot;
+		p.id = id;
+		p.target = target;
+		p.targetPoint = targetPoint;
+		p.link = link;
+		p.SetPayload(payload);
+		p.gameObject.SetActive(true);
+		return p;
 	}
 
 	

@@ -72,7 +72,7 @@ public class Node : MonoBehaviour
 	public float bounty = 1.0f;
 	
 	[System.NonSerialized]
-	public bool alerted = true;
+	public bool alerted = false;
 	
 	[System.NonSerialized]
 	public System.Collections.Generic.List<int> loggedIDs = new System.Collections.Generic.List<int>();
@@ -452,6 +452,8 @@ public class Node : MonoBehaviour
 	public void StartAlert ()
 	{
 		int id = CS.idCount++;
+		
+		PropagateAlert(id);
 	}
 
 	public void PropagateVirus (int id)

@@ -336,6 +336,9 @@ public class Player : MonoBehaviour {
 		EquipItem(lastOutsideItem);
 
 		StartCoroutine(FrameAfterExiting());
+
+        CS.master.tutorialSeq.RegisterDemoTutorialEvent(DemoTutPhase.ExitFirstNode);
+        CS.master.tutorialSeq.RegisterDemoTutorialEvent(DemoTutPhase.ExitSecondNode);
 	}
 
 	private IEnumerator FrameAfterExiting()
@@ -407,7 +410,8 @@ public class Player : MonoBehaviour {
             // The middle path point sits 0.75 units ahead of the pointer, so the shot curves out
             // from the player's aim before reaching the target.
             path[1] = CS.master.pointer.transform.position + CS.master.pointer.transform.forward * 0.75f;
-            iTween.MoveTo(hack, iTween.Hash("path", path, "time", 0.4f, "easetype", iTween.EaseType.linear));
+            // The Node3 captures the node when the flight ends, as ApplyCrack does for a crack.
+            iTween.MoveTo(hack, iTween.Hash("path", path, "time", 0.4f, "easetype", iTween.EaseType.linear, "oncomplete", "ApplyHack", "oncompletetarget", node3.gameObject));
 
             currentNode.hackAttempted = true;
 
