@@ -111,7 +111,7 @@ public static class BaseScene
 		store.CrackCollision = Collision("CrackCollision", store.CrackPanel);
 		store.WormDisplayPrefab = Engine.Prefab(Blank("WormDisplay", null));
 		store.WormDisplayPrefab.AddComponent<Worm>();
-		Fill(store);
+		Fill(store, store.MainPanel.transform);
 		return store;
 	}
 
@@ -175,6 +175,7 @@ public static class BaseScene
 		if (parent != null)
 		{
 			go.transform.parent = parent;
+			go.transform.localPosition = Vector3.zero;
 		}
 		return go;
 	}
@@ -197,9 +198,11 @@ public static class BaseScene
 	}
 
 	// Gives every unset public reference of a script a blank placeholder: prefabs for the fields
-	// named so, children of the script's object for other objects and components.
-	static void Fill(Component script)
+	// named so, children of the script's object (or of the given parent) for other objects and
+	// components.
+	static void Fill(Component script, Transform parent = null)
 	{
+		parent = parent == null ? script.transform : parent;
 		foreach (FieldInfo field in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
 		{
 			if (field.DeclaringType.Namespace == "UnityEngine" || field.IsDefined(typeof(System.NonSerializedAttribute), false) || field.GetValue(script) != null)
@@ -210,7 +213,7 @@ public static class BaseScene
 			object value = null;
 			if (type == typeof(GameObject))
 			{
-				value = field.Name.EndsWith("Prefab") ? Engine.Prefab(Blank(field.Name, null)) : Child(field.Name, script.transform);
+				value = field.Name.EndsWith("Prefab") ? Engine.Prefab(Blank(field.Name, null)) : Child(field.Name, parent);
 			}
 			else if (type == typeof(Material))
 			{
@@ -223,7 +226,7 @@ public static class BaseScene
 			else if (typeof(Component).IsAssignableFrom(type))
 			{
 				MethodInfo add = typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(type);
-				Component part = (Component)add.Invoke(Child(field.Name, script.transform), null);
+				Component part = (Component)add.Invoke(Child(field.Name, parent), null);
 				Fill(part);
 				value = part;
 			}

@@ -99,7 +99,7 @@ public static class Host
 		foreach (GameObject go in Engine.Objects)
 		{
 			tk2dTextMesh text = go.GetComponent<tk2dTextMesh>();
-			if (text != null && text.text != "" && go.activeInHierarchy)
+			if (text != null && text.text != "" && Visible(go))
 			{
 				Print("text {0}: {1}", go.name, text.text.Replace("\r", "").Replace("\n", " / "));
 			}
@@ -130,6 +130,19 @@ public static class Host
 			}
 			Print("node {0}: level {1}, security {2}, bounty ${3:F1}k{4}{5}{6}{7}{8}{9}{10}, neighbours {11}{12}", Number(nodes, n), n.level, n.security, n.bounty, n.captured ? ", captured" : "", n.alerted ? ", alerted" : "", n.iced ? ", iced" : "", n.internalFirewall ? ", internal firewall" : "", n.emittingFirewall ? ", emitting firewall" : "", n.firewalled ? ", firewalled" : "", n.fortified ? ", fortified" : "", string.Join(" ", neighbours), n.residentWorm != null ? ", resident worm" : "");
 		}
+	}
+
+	// Active, and neither it nor a parent is scaled to nothing.
+	static bool Visible(GameObject go)
+	{
+		for (Transform t = go.transform; t != null; t = t.parent)
+		{
+			if (t.localScale == Vector3.zero)
+			{
+				return false;
+			}
+		}
+		return go.activeInHierarchy;
 	}
 
 	static string Number(GameObject[] nodes, Node node)
