@@ -55,9 +55,9 @@ public static class Host
 		{
 			Input.SetKey(key, words[0] == "hold");
 		}
-		else if (words[0] == "axis" && words.Length == 3 && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+		else if (words[0] == "axis" && words.Length >= 3 && float.TryParse(words[words.Length - 1], NumberStyles.Float, CultureInfo.InvariantCulture, out number))
 		{
-			Input.SetAxis(words[1], number);
+			Input.SetAxis(string.Join(" ", words, 1, words.Length - 2), number);
 		}
 		else if (words[0] == "look" && words.Length >= 2)
 		{

@@ -76,6 +76,7 @@ public class NodeTests
 		Assert.Equal(ItemType.None, CS.player.equippedItem);
 		Assert.False(CS.player.audio.lowPassFilter.enabled);
 		Assert.Equal(CrosshairTargetType.Nodes, CS.player.crosshair.target);
+		Assert.NotEmpty(node.loggedIDs);
 		Assert.All(node.neighbors.Where(n => !n.captured), n => Assert.True(n.alerted));
 	}
 
