@@ -26,11 +26,8 @@ namespace UnityEngine
 			}
 		}
 
-		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
 		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
-		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 
 		public override string ToString()
 		{
@@ -229,13 +226,6 @@ namespace UnityEngine
 			return n > 0 ? new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n) : q;
 		}
 
-		/// <summary>Angle in degrees of the rotation taking a to b.</summary>
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float dot = Mathf.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w);
-			return dot > 0.999999f ? 0f : Mathf.Acos(Mathf.Min(dot, 1f)) * 2f * Mathf.Rad2Deg;
-		}
-
 		public static Quaternion operator *(Quaternion a, Quaternion b)
 		{
 			return new Quaternion(
@@ -273,15 +263,12 @@ namespace UnityEngine
 			this.a = a;
 		}
 
-		public static Color red { get { return new Color(1, 0, 0, 1); } }
 		public static Color green { get { return new Color(0, 1, 0, 1); } }
-		public static Color blue { get { return new Color(0, 0, 1, 1); } }
 		public static Color white { get { return new Color(1, 1, 1, 1); } }
 		public static Color black { get { return new Color(0, 0, 0, 1); } }
 		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1); } }
 		public static Color clear { get { return new Color(0, 0, 0, 0); } }
 		/// <summary>Unity's yellow is (1, 0.92, 0.016, 1).</summary>
-		public static Color yellow { get { return new Color(1, 0.92156863f, 0.015686275f, 1); } }
 
 		public static Color Lerp(Color a, Color b, float t)
 		{
@@ -307,20 +294,13 @@ namespace UnityEngine
 		public const float Rad2Deg = 180f / PI;
 
 		public static float Sin(float f) { return (float)System.Math.Sin(f); }
-		public static float Cos(float f) { return (float)System.Math.Cos(f); }
-		public static float Asin(float f) { return (float)System.Math.Asin(f); }
-		public static float Acos(float f) { return (float)System.Math.Acos(f); }
-		public static float Atan2(float y, float x) { return (float)System.Math.Atan2(y, x); }
 		public static float Sqrt(float f) { return (float)System.Math.Sqrt(f); }
 		public static float Pow(float f, float p) { return (float)System.Math.Pow(f, p); }
-		public static float Exp(float power) { return (float)System.Math.Exp(power); }
 		public static float Abs(float f) { return System.Math.Abs(f); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
 		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
-		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-		public static int FloorToInt(float f) { return (int)System.Math.Floor(f); }
 		/// <summary>Halves round to even, as Unity (System.Math.Round).</summary>
 		public static int RoundToInt(float f) { return (int)System.Math.Round(f); }
 
@@ -329,11 +309,6 @@ namespace UnityEngine
 		{
 			string s = f.ToString(format, CultureInfo.InvariantCulture);
 			return s.StartsWith("-") && s.Trim('-', '0', '.').Length == 0 ? s.Substring(1) : s;
-		}
-
-		public static bool Approximately(float a, float b)
-		{
-			return Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), float.Epsilon * 8);
 		}
 	}
 
@@ -365,8 +340,6 @@ namespace UnityEngine
 				return new Vector3((float)(r * System.Math.Cos(phi)), (float)(r * System.Math.Sin(phi)), (float)z);
 			}
 		}
-
-		public static Vector3 insideUnitSphere { get { return onUnitSphere * (float)System.Math.Cbrt(state.NextDouble()); } }
 
 		public static Vector2 insideUnitCircle
 		{

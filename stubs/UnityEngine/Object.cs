@@ -9,13 +9,8 @@ namespace UnityEngine
 	public class Object
 	{
 		[System.NonSerialized] internal bool destroyed;
-		[System.NonSerialized] string objectName = "";
 
-		public virtual string name
-		{
-			get { return objectName; }
-			set { objectName = value; }
-		}
+		public string name { get; set; }
 
 		// Unity's null check: a destroyed object compares equal to null.
 		public static bool operator ==(Object a, Object b)
@@ -32,26 +27,6 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b)
 		{
 			return !(a == b);
-		}
-
-		public static implicit operator bool(Object o)
-		{
-			return o != null;
-		}
-
-		public override bool Equals(object other)
-		{
-			return ReferenceEquals(this, other);
-		}
-
-		public override int GetHashCode()
-		{
-			return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
-		}
-
-		public override string ToString()
-		{
-			return name;
 		}
 
 		public static Object Instantiate(Object original)
@@ -83,10 +58,6 @@ namespace UnityEngine
 		[System.NonSerialized] internal bool asset;
 		[System.NonSerialized] internal List<Component> components = new List<Component>();
 		[System.NonSerialized] Transform ownTransform;
-
-		public GameObject() : this("New Game Object")
-		{
-		}
 
 		public GameObject(string name)
 		{
@@ -205,12 +176,6 @@ namespace UnityEngine
 		public Renderer renderer
 		{
 			get { return owner.renderer; }
-		}
-
-		public override string name
-		{
-			get { return owner.name; }
-			set { owner.name = value; }
 		}
 
 		public T GetComponent<T>() where T : Component

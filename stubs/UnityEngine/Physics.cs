@@ -6,7 +6,6 @@ namespace UnityEngine
 {
 	public class Collider : Component
 	{
-		public bool enabled = true;
 	}
 
 	public class SphereCollider : Collider
@@ -37,7 +36,7 @@ namespace UnityEngine
 			foreach (Collider c in Engine.colliders.ToArray())
 			{
 				SphereCollider sphere = c as SphereCollider;
-				if (sphere != null && sphere.enabled && !sphere.destroyed && sphere.gameObject.activeInHierarchy)
+				if (sphere != null && !sphere.destroyed && sphere.gameObject.activeInHierarchy)
 				{
 					yield return sphere;
 				}
