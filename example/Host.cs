@@ -95,6 +95,11 @@ public static class Host
 		Print("owned: exploits {0}, viruses {1}, worms {2}, cracks {3}; equipped {4}", p.hacksOwned, p.virusesOwned, p.wormsOwned, p.cracksOwned, p.equippedItem);
 		Print("prices: exploit ${0:F1}k, virus ${1:F1}k, worm ${2:F1}k, crack ${3:F1}k", p.hackCost, p.virusCost, p.wormCost, p.crackCost);
 		Print("music: {0}", music.currentMusic.isPlaying ? music.currentMusic.clip.name : "none");
+		Transform pointer = CS.master.pointer.transform;
+		RaycastHit hit;
+		string seen = Physics.Raycast(new Ray(pointer.position, pointer.forward), out hit) ? hit.collider.gameObject.name : "nothing";
+		Node seenNode = seen == "nothing" ? null : hit.collider.gameObject.GetComponent<Node>();
+		Print("view: yaw {0:F0}, pitch {1:F0}, {2} camera, crosshair {3}, highlight {4}, looking at {5}", p.transform.rotation.eulerAngles.y, p.transform.rotation.eulerAngles.x, p.SingleCameraContainer.activeSelf ? "single" : "VR", p.crosshair.gameObject.activeInHierarchy ? "shown" : "hidden", p.highlight.gameObject.activeInHierarchy ? "shown" : "hidden", seenNode != null ? "node " + Number(nodes, seenNode) : seen);
 		SortedDictionary<char, int> letters = new SortedDictionary<char, int>();
 		foreach (GameObject go in Engine.Objects)
 		{
