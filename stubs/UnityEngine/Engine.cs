@@ -159,7 +159,7 @@ namespace UnityEngine
 		// Awake for every behaviour of an object and its children that is now active for the first time.
 		internal static void Wake(GameObject go)
 		{
-			if (building || go.asset || !go.activeInHierarchy)
+			if (building || !go.activeInHierarchy)
 			{
 				return;
 			}

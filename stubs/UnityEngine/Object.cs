@@ -79,7 +79,7 @@ namespace UnityEngine
 
 		public bool activeInHierarchy
 		{
-			get { return active && !destroyed && (ownTransform.parent == null || ownTransform.parent.gameObject.activeInHierarchy); }
+			get { return active && !destroyed && !asset && (ownTransform.parent == null || ownTransform.parent.gameObject.activeInHierarchy); }
 		}
 
 		public void SetActive(bool value)
