@@ -69,6 +69,7 @@ public class DemoTests
 		Play.Do("wait 3");
 
 		CS.master.tutorialSeq.RegisterDemoTutorialEvent(DemoTutPhase.EnterFirstNode);
+		CS.LockInput(0.1f);
 		Play.Do("press JoystickButton0");
 
 		Assert.Equal(DemoTutPhase.Welcome, Phase());
