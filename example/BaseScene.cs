@@ -61,16 +61,16 @@ public static class BaseScene
 		GameObject playerObject = new GameObject("Player");
 		Player player = playerObject.AddComponent<Player>();
 		Transform root = playerObject.transform;
-		player.OculusCamera = Child("OculusCamera", root);
-		master.rightCam = Child("RightCam", player.OculusCamera.transform);
+		player.OculusCamera = Blank("OculusCamera", root);
+		master.rightCam = Blank("RightCam", player.OculusCamera.transform);
 		player.crosshair = Part<Crosshair>("Crosshair", player.OculusCamera.transform);
 		player.audio = Part<Audio>("Audio", player.OculusCamera.transform);
 		player.dataView = Part<DataView>("DataView", player.OculusCamera.transform);
 		player.dataView.gameObject.SetActive(false);
 
-		player.SingleCameraContainer = Child("SingleCameraContainer", root);
+		player.SingleCameraContainer = Blank("SingleCameraContainer", root);
 		player.SingleCameraContainer.SetActive(false);
-		player.SingleCamera = Child("SingleCamera", player.SingleCameraContainer.transform);
+		player.SingleCamera = Blank("SingleCamera", player.SingleCameraContainer.transform);
 		player.SingleCamera.transform.localPosition = new Vector3(0f, 0.75f, 0f);
 		player.SingleCamera.AddComponent<Glow11.Glow11>();
 		player.SingleCamera.AddComponent<TestSCGlow>();
@@ -79,9 +79,9 @@ public static class BaseScene
 		player.SCdataView = Part<DataView>("SCDataView", player.SingleCamera.transform);
 		player.SCdataView.gameObject.SetActive(false);
 
-		master.pointer = Child("Pointer", root);
-		master.fullScreenQuad = Child("FullScreenQuad", root);
-		player.SystemFailureMessage = Child("SystemFailureMessage", root);
+		master.pointer = Blank("Pointer", root);
+		master.fullScreenQuad = Blank("FullScreenQuad", root);
+		player.SystemFailureMessage = Blank("SystemFailureMessage", root);
 		player.SystemFailureMessage.SetActive(false);
 		Fill(player);
 		return player;
@@ -92,22 +92,22 @@ public static class BaseScene
 		GameObject storeObject = new GameObject("StoreUI");
 		StoreUI store = storeObject.AddComponent<StoreUI>();
 		Transform root = storeObject.transform;
-		store.Shell = Child("Shell", root);
+		store.Shell = Blank("Shell", root);
 		store.MainPanel = Panel("MainPanel", root, new Vector3(0f, -0.35f, 1f));
 		store.PurchaseCollision = Collision("PurchaseCollision", store.MainPanel);
 		store.DescriptionPanel = Panel("DescriptionPanel", root, new Vector3(0f, 0.35f, 1f));
 		store.FundsPanel = Panel("FundsPanel", root, new Vector3(0f, 0.55f, 1f));
 		store.HackPanel = Panel("HackPanel", root, new Vector3(-0.45f, 0f, 1f));
-		store.HackBackground = Child("HackBackground", store.HackPanel.transform);
+		store.HackBackground = Blank("HackBackground", store.HackPanel.transform);
 		store.HackCollision = Collision("HackCollision", store.HackPanel);
 		store.VirusPanel = Panel("VirusPanel", root, new Vector3(-0.15f, 0f, 1f));
-		store.VirusBackground = Child("VirusBackground", store.VirusPanel.transform);
+		store.VirusBackground = Blank("VirusBackground", store.VirusPanel.transform);
 		store.VirusCollision = Collision("VirusCollision", store.VirusPanel);
 		store.WormPanel = Panel("WormPanel", root, new Vector3(0.15f, 0f, 1f));
-		store.WormBackground = Child("WormBackground", store.WormPanel.transform);
+		store.WormBackground = Blank("WormBackground", store.WormPanel.transform);
 		store.WormCollision = Collision("WormCollision", store.WormPanel);
 		store.CrackPanel = Panel("CrackPanel", root, new Vector3(0.45f, 0f, 1f));
-		store.CrackBackground = Child("CrackBackground", store.CrackPanel.transform);
+		store.CrackBackground = Blank("CrackBackground", store.CrackPanel.transform);
 		store.CrackCollision = Collision("CrackCollision", store.CrackPanel);
 		store.WormDisplayPrefab = Engine.Prefab(Blank("WormDisplay", null));
 		store.WormDisplayPrefab.AddComponent<Worm>();
@@ -143,14 +143,14 @@ public static class BaseScene
 
 	static GameObject Panel(string name, Transform parent, Vector3 position)
 	{
-		GameObject panel = Child(name, parent);
+		GameObject panel = Blank(name, parent);
 		panel.transform.localPosition = position;
 		return panel;
 	}
 
 	static GameObject Collision(string name, GameObject panel)
 	{
-		GameObject collision = Child(name, panel.transform);
+		GameObject collision = Blank(name, panel.transform);
 		collision.AddComponent<SphereCollider>().radius = 0.12f;
 		return collision;
 	}
@@ -158,7 +158,7 @@ public static class BaseScene
 	// A blank mesh: one tetrahedron.
 	static GameObject MeshObject(string name, Transform parent)
 	{
-		GameObject go = Child(name, parent);
+		GameObject go = Blank(name, parent);
 		Mesh mesh = new Mesh();
 		mesh.vertices = new Vector3[] { new Vector3(0f, 1f, 0f), new Vector3(1f, -1f, 0f), new Vector3(-1f, -1f, 0f), new Vector3(0f, 0f, 1f) };
 		mesh.triangles = new int[] { 0, 1, 2, 0, 3, 1, 1, 3, 2, 2, 3, 0 };
@@ -180,14 +180,9 @@ public static class BaseScene
 		return go;
 	}
 
-	static GameObject Child(string name, Transform parent)
-	{
-		return Blank(name, parent);
-	}
-
 	static T Part<T>(string name, Transform parent) where T : Component, new()
 	{
-		T part = Child(name, parent).AddComponent<T>();
+		T part = Blank(name, parent).AddComponent<T>();
 		Fill(part);
 		return part;
 	}
@@ -213,7 +208,7 @@ public static class BaseScene
 			object value = null;
 			if (type == typeof(GameObject))
 			{
-				value = field.Name.EndsWith("Prefab") ? Engine.Prefab(Blank(field.Name, null)) : Child(field.Name, parent);
+				value = field.Name.EndsWith("Prefab") ? Engine.Prefab(Blank(field.Name, null)) : Blank(field.Name, parent);
 			}
 			else if (type == typeof(Material))
 			{
@@ -226,7 +221,7 @@ public static class BaseScene
 			else if (typeof(Component).IsAssignableFrom(type))
 			{
 				MethodInfo add = typeof(GameObject).GetMethod("AddComponent").MakeGenericMethod(type);
-				Component part = (Component)add.Invoke(Child(field.Name, parent), null);
+				Component part = (Component)add.Invoke(Blank(field.Name, parent), null);
 				Fill(part);
 				value = part;
 			}

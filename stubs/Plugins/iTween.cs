@@ -23,7 +23,7 @@ public class iTween : MonoBehaviour
 	[System.NonSerialized] Hashtable args;
 	[System.NonSerialized] int order;
 	[System.NonSerialized] float delay, duration, elapsed;
-	[System.NonSerialized] bool running, stopped;
+	[System.NonSerialized] bool running, stopped, local;
 	[System.NonSerialized] EaseType ease = EaseType.easeOutExpo;
 	[System.NonSerialized] Vector3 fromVector;
 	[System.NonSerialized] Vector3[] path;
@@ -144,7 +144,7 @@ public class iTween : MonoBehaviour
 	void Begin()
 	{
 		running = true;
-		bool local = args.Contains("islocal") && (bool)args["islocal"];
+		local = args.Contains("islocal") && (bool)args["islocal"];
 		if (kind == "scale")
 		{
 			fromVector = transform.localScale;
@@ -189,7 +189,7 @@ public class iTween : MonoBehaviour
 			float segment = t * (path.Length - 1);
 			int i = System.Math.Min((int)segment, path.Length - 2);
 			Vector3 point = Vector3.Lerp(path[i], path[i + 1], segment - i);
-			if (args.Contains("islocal") && (bool)args["islocal"])
+			if (local)
 			{
 				transform.localPosition = point;
 			}

@@ -33,7 +33,7 @@ namespace UnityEngine
 	{
 		static IEnumerable<SphereCollider> Live()
 		{
-			foreach (Collider c in Engine.colliders.ToArray())
+			foreach (Collider c in Engine.colliders)
 			{
 				SphereCollider sphere = c as SphereCollider;
 				if (sphere != null && !sphere.destroyed && sphere.gameObject.activeInHierarchy)
