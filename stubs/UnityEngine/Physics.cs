@@ -25,7 +25,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
 		public float distance;
 	}
 
@@ -82,7 +81,6 @@ namespace UnityEngine
 					hit = true;
 					hitInfo.collider = c;
 					hitInfo.distance = distance;
-					hitInfo.point = ray.GetPoint(distance);
 				}
 			}
 			return hit;
