@@ -318,10 +318,7 @@ namespace UnityEngine
 
 		static GameObject CopyHierarchy(GameObject source, Transform parent, Dictionary<Object, Object> map)
 		{
-			bool wasBuilding = building;
-			building = true;
 			GameObject copy = new GameObject(source.name);
-			building = wasBuilding;
 			copy.tag = source.tag;
 			copy.active = source.active;
 			map[source] = copy;
