@@ -245,6 +245,10 @@ public class DataView : MonoBehaviour {
         letters.AddFirst(node);
         
         DataViewLetterData letterdata = node.Value;
+        // A stolen letter leaves its old cell.
+        if (array[letterdata.x, letterdata.y] == node) {
+            array[letterdata.x, letterdata.y] = null;
+        }
         letterdata.ticksLeft = ticksToLive;
         letterdata.leadLetter = true;
         letterdata.letter.SetActive(true);

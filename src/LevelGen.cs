@@ -63,9 +63,9 @@ public GameObject linkPrefab;
 
 			foreach (GameObject existingNode in existingNodes)
 			{
-				// Destroy takes effect at the end of the frame, so old nodes still have colliders
-				// during this call and can block placement and linking of the new ones.
-				Destroy(existingNode);
+				// Destroyed at once: a Destroy at the end of the frame would leave the old nodes'
+				// colliders to block placement and linking of the new ones.
+				DestroyImmediate(existingNode);
 			}
 
 
@@ -106,7 +106,7 @@ public GameObject linkPrefab;
 			
 			foreach (GameObject existingNode in existingNodes)
 			{
-				Destroy(existingNode);
+				DestroyImmediate(existingNode);
 			}
 			
 			float distance = 25.0f; 
@@ -494,7 +494,7 @@ public GameObject linkPrefab;
 					
 				}
 				
-				if(level > 1) 
+				if(level > 2) 
 				{
 					fwSpace -= 1;
 					if(fwSpace <= 0 )

@@ -8,10 +8,11 @@ public class TestSCGlow : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Hands the source frame to the glow renderer; nothing is written to destination here.
+	/// Hands the source frame to the glow renderer, then writes the result to destination.
 	/// </summary>
 	void OnRenderImage (RenderTexture source, RenderTexture destination) {
 		var result = source;
 		glow11.RenderGlow(result);
+		Graphics.Blit(result, destination);
 	}
 }

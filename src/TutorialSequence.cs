@@ -125,8 +125,7 @@ public class TutorialSequence : MonoBehaviour {
         yield return new WaitForSeconds(2.5f);
         CS.player.audio.VoiceSource.clip = TutorialClip1;
         CS.player.audio.VoiceSource.Play();
-        // Input lock length is taken from the second clip, not the first one being played.
-        CS.LockInput(TutorialClip2.length - 1f);
+        CS.LockInput(TutorialClip1.length - 1f);
         CS.player.money = (0f);
         CS.player.hackCost = (1f);
         CS.player.virusCost = (4f);
@@ -241,8 +240,7 @@ public class TutorialSequence : MonoBehaviour {
         yield return new WaitForSeconds(4f);
         CS.player.audio.VoiceSource.clip = TutorialClip11;
         CS.player.audio.VoiceSource.Play();
-        // Input lock length is taken from clip 13 while clip 11 plays.
-        CS.LockInput(TutorialClip13.length - 1f);
+        CS.LockInput(TutorialClip11.length - 1f);
         CS.master.storeUI.OpenStore();
         
     }
@@ -296,9 +294,9 @@ public class TutorialSequence : MonoBehaviour {
         adjustedVirusPos = true;
         if (gameObject == null) { print("oh no"); }
         else if (gameObject.transform.parent == null) { print("oh no!!!"); }
-        // Target is an offset rotated by the player's rotation and applied in world space, so it
-        // does not add the player's position.
-        iTween.MoveTo(virus, iTween.Hash("position", CS.player.transform.rotation * (new Vector3(0f, -0.6f, 0.5f)), "time", 1.5f, "islocal", false, "easetype", iTween.EaseType.easeInOutQuad));
+        // Target is an offset rotated by the player's rotation and added to the player's position
+        // in world space.
+        iTween.MoveTo(virus, iTween.Hash("position", CS.player.transform.position + CS.player.transform.rotation * (new Vector3(0f, -0.6f, 0.5f)), "time", 1.5f, "islocal", false, "easetype", iTween.EaseType.easeInOutQuad));
         // Set together with the move so the crosshair distance matches the virus's new position.
         CS.virusCrosshairdist = 0.6f;
     }

@@ -74,4 +74,19 @@ public class DemoTests
 
 		Assert.Equal(DemoTutPhase.Welcome, Phase());
 	}
+
+	[Fact]
+	public void TheVirusMovesInFrontOfThePlayerInsideANode()
+	{
+		Play.Start();
+		Play.Do("wait 10");
+		Play.Enter(Play.InSight(n => n.level == 1));
+
+		GameObject virus = new GameObject("virus");
+		CS.master.tutorialSeq.AdjustVirusPosition(virus);
+		Play.Do("wait 2");
+
+		Transform player = CS.player.transform;
+		Play.Near(player.position + player.rotation * new Vector3(0f, -0.6f, 0.5f), virus.transform.position);
+	}
 }

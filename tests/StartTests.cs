@@ -19,5 +19,10 @@ public class StartTests
 		Assert.True(music.currentMusic.isPlaying);
 		Assert.Equal("Planning1", music.currentMusic.clip.name);
 		Assert.Single(CS.player.hacks);
+
+		// A second level replaces the first: no new node is linked to an old one.
+		CS.master.level.GenerateTestLevel();
+		Play.Do("wait 0.1");
+		Assert.All(Play.Nodes(), n => Assert.DoesNotContain(n.neighbors, m => m == null));
 	}
 }

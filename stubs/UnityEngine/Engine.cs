@@ -208,7 +208,7 @@ namespace UnityEngine
 			}
 		}
 
-		static void Remove(Object obj)
+		internal static void Remove(Object obj)
 		{
 			if (obj.destroyed)
 			{

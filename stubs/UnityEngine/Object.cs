@@ -49,6 +49,11 @@ namespace UnityEngine
 		{
 			Engine.Destroy(obj, t);
 		}
+
+		public static void DestroyImmediate(Object obj)
+		{
+			Engine.Remove(obj);
+		}
 	}
 
 	public sealed class GameObject : Object

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's rendering types (Renderer, MeshRenderer, Material, MeshFilter, Mesh,
-// ParticleSystem, RenderTexture): they hold the values the game sets; nothing is drawn.
+// ParticleSystem, RenderTexture, Graphics): they hold the values the game sets; nothing is drawn.
 namespace UnityEngine
 {
 	public class Material : Object
@@ -104,5 +104,13 @@ namespace UnityEngine
 
 	public class RenderTexture : Object
 	{
+	}
+
+	public static class Graphics
+	{
+		// Copies source into destination on the GPU in Unity; here there are no pixels to copy.
+		public static void Blit(RenderTexture source, RenderTexture dest)
+		{
+		}
 	}
 }
