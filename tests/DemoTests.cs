@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 13: the demo tutorial, played from its start to the reload of the scene.
+// The demo tutorial, played from its start to the reload of the scene.
 public class DemoTests
 {
 	static DemoTutPhase Phase()

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 3, 8 and 9: the network's life, cracks and viruses.
+// The network's life, cracks and viruses.
 public class NetworkTests
 {
 	static Packet[] ActivePackets()

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 4, 5 and 6: entering a node, firing an exploit at its target, leaving it.
+// Entering a node, firing an exploit at its target, leaving it.
 public class NodeTests
 {
 	static Node Target()

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 7 and 10: the store and the worm.
+// The store and the worm.
 public class StoreTests
 {
 	[Fact]

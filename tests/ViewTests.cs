@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 2, 11, 12 and 14: looking around, the data view, the music and the settings.
+// Looking around, the data view, the music and the settings.
 public class ViewTests
 {
 	[Fact]
