@@ -46,8 +46,8 @@ public class Crosshair : MonoBehaviour {
                 // The depth and scale jump only once alpha reaches zero, so the move is never
                 // seen.
                 currentDepth = targetDepth;
-                gameObject.transform.localPosition = (new Vector3(0f, 0f, targetDepth));
-                gameObject.transform.localScale = (Vector3.one * targetDepth);
+                gameObject.transform.localPosition = new Vector3(0f, 0f, targetDepth);
+                gameObject.transform.localScale = Vector3.one * targetDepth;
             }
             SpriteQuad.renderer.material.color = new Color(SpriteQuad.renderer.material.color.r, SpriteQuad.renderer.material.color.g, SpriteQuad.renderer.material.color.b, alpha);
         }        

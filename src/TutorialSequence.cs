@@ -50,67 +50,67 @@ public class TutorialSequence : MonoBehaviour {
         if (demoTutorialEngaged) {
             if (completedPhase == currentDemoPhase) {   // we expect this event
                 if (completedPhase == DemoTutPhase.Start) {
-                    currentDemoPhase = (DemoTutPhase.Welcome);
+                    currentDemoPhase = DemoTutPhase.Welcome;
                     StartCoroutine(WelcomePhaseStart());
                 }
                 else if (completedPhase == DemoTutPhase.Welcome) {
-                    currentDemoPhase = (DemoTutPhase.EnterFirstNode);
+                    currentDemoPhase = DemoTutPhase.EnterFirstNode;
                     StartCoroutine(EnterFirstNodePhaseStart());
                 }
                 else if (completedPhase == DemoTutPhase.EnterFirstNode) {
-                    currentDemoPhase = (DemoTutPhase.FireFirstHack);
+                    currentDemoPhase = DemoTutPhase.FireFirstHack;
                     StartCoroutine(FireFirstHackPhaseStart());
                 }
                 else if (completedPhase == DemoTutPhase.FireFirstHack) {
-                    currentDemoPhase = (DemoTutPhase.CaptureFirstNode);
+                    currentDemoPhase = DemoTutPhase.CaptureFirstNode;
                     StartCoroutine(CaptureFirstNodePhaseStart());
                 }
                 else if (completedPhase == DemoTutPhase.CaptureFirstNode) {
-                    currentDemoPhase = (DemoTutPhase.ExitFirstNode);
+                    currentDemoPhase = DemoTutPhase.ExitFirstNode;
                     StartCoroutine(ExitFirstNodePhaseStart());
                 }
                 else if (completedPhase == DemoTutPhase.ExitFirstNode) {
-                    currentDemoPhase = (DemoTutPhase.PurchaseExploits);
+                    currentDemoPhase = DemoTutPhase.PurchaseExploits;
                     StartCoroutine(PurchaseExploitsPhaseStart());
                 }
                 else if (completedPhase == DemoTutPhase.PurchaseExploits) {
-                    currentDemoPhase = (DemoTutPhase.EnterSecondNode);
+                    currentDemoPhase = DemoTutPhase.EnterSecondNode;
                     StartCoroutine(EnterSecondNodePhaseStart());
                 }
                 else if (completedPhase == DemoTutPhase.EnterSecondNode) {
-                    currentDemoPhase = (DemoTutPhase.FireSecondHack);
+                    currentDemoPhase = DemoTutPhase.FireSecondHack;
                     StartCoroutine(FireSecondHackPhaseStart());
                 }
                 else if (completedPhase == DemoTutPhase.FireSecondHack) {
-                    currentDemoPhase = (DemoTutPhase.FailSecondHack);
+                    currentDemoPhase = DemoTutPhase.FailSecondHack;
                     StartCoroutine(FailSecondHackPhaseStart());
                 }
                 else if (completedPhase == DemoTutPhase.FailSecondHack) {
-                    currentDemoPhase = (DemoTutPhase.CaptureSecondNode);
+                    currentDemoPhase = DemoTutPhase.CaptureSecondNode;
                     StartCoroutine(CaptureSecondNodePhaseStart());
                 }
                 else if (completedPhase == DemoTutPhase.CaptureSecondNode) {
-                    currentDemoPhase = (DemoTutPhase.ExitSecondNode);
+                    currentDemoPhase = DemoTutPhase.ExitSecondNode;
                     StartCoroutine(ExitSecondNodePhaseStart());
                 }
                 else if (completedPhase == DemoTutPhase.ExitSecondNode) {
-                    currentDemoPhase = (DemoTutPhase.PurchaseVirus);
+                    currentDemoPhase = DemoTutPhase.PurchaseVirus;
                     StartCoroutine(PurchaseVirusPhaseStart());
                 }
                 else if (completedPhase == DemoTutPhase.PurchaseVirus) {
-                    currentDemoPhase = (DemoTutPhase.FireVirus);
+                    currentDemoPhase = DemoTutPhase.FireVirus;
                     StartCoroutine(FireVirusPhaseStart());
                 }
                 else if (completedPhase == DemoTutPhase.FireVirus) {
-                    currentDemoPhase = (DemoTutPhase.FireLogicBomb);
+                    currentDemoPhase = DemoTutPhase.FireLogicBomb;
                     StartCoroutine(FireLogicBombPhaseStart());
                 }
                 else if (completedPhase == DemoTutPhase.FireLogicBomb) {
-                    currentDemoPhase = (DemoTutPhase.DestructoSequence);
+                    currentDemoPhase = DemoTutPhase.DestructoSequence;
                     StartCoroutine(DestructoSequencePhaseStart());
                 }
                 else if (completedPhase == DemoTutPhase.DestructoSequence) {
-                    currentDemoPhase = (DemoTutPhase.End);
+                    currentDemoPhase = DemoTutPhase.End;
                 
                 }
             }            
@@ -126,11 +126,11 @@ public class TutorialSequence : MonoBehaviour {
         CS.player.audio.VoiceSource.clip = TutorialClip1;
         CS.player.audio.VoiceSource.Play();
         CS.LockInput(TutorialClip1.length - 1f);
-        CS.player.money = (0f);
-        CS.player.hackCost = (1f);
-        CS.player.virusCost = (4f);
-        CS.player.crackCost = (8f);
-        CS.player.wormCost = (32f);
+        CS.player.money = 0f;
+        CS.player.hackCost = 1f;
+        CS.player.virusCost = 4f;
+        CS.player.crackCost = 8f;
+        CS.player.wormCost = 32f;
     }
     
     IEnumerator EnterFirstNodePhaseStart () {
@@ -169,8 +169,8 @@ public class TutorialSequence : MonoBehaviour {
         // Direction from the origin to the current node, flattened onto the ground plane; the
         // diagram is placed 0.8 radii along it and 0.4 radii up from the player.
         Vector3 pointer = new Vector3(CS.player.currentNode.transform.position.x, 0f, CS.player.currentNode.transform.position.z);
-        ControlDiagramB.transform.localScale = (Vector3.zero);
-        ControlDiagramB.transform.position = (CS.player.transform.position + pointer.normalized * CS.player.currentNode.radius * 0.8f + (new Vector3(0f, .4f, 0f)) * CS.player.currentNode.radius);
+        ControlDiagramB.transform.localScale = Vector3.zero;
+        ControlDiagramB.transform.position = CS.player.transform.position + pointer.normalized * CS.player.currentNode.radius * 0.8f + new Vector3(0f, .4f, 0f) * CS.player.currentNode.radius;
         ControlDiagramB.transform.LookAt(CS.player.transform);
         // The diagram starts at zero scale and grows to half the node radius after a four second
         // delay, e.g. radius 2 gives scale 1.
@@ -230,8 +230,8 @@ public class TutorialSequence : MonoBehaviour {
         CS.LockInput(TutorialClip10.length - 2f);
         
         Vector3 pointer = new Vector3(CS.player.currentNode.transform.position.x, 0f, CS.player.currentNode.transform.position.z);
-        ControlDiagramB.transform.localScale = (Vector3.zero);
-        ControlDiagramB.transform.position = (CS.player.transform.position + pointer.normalized * CS.player.currentNode.radius * 0.8f + (new Vector3(0f, .4f, 0f)) * CS.player.currentNode.radius);
+        ControlDiagramB.transform.localScale = Vector3.zero;
+        ControlDiagramB.transform.position = CS.player.transform.position + pointer.normalized * CS.player.currentNode.radius * 0.8f + new Vector3(0f, .4f, 0f) * CS.player.currentNode.radius;
         ControlDiagramB.transform.LookAt(CS.player.transform);
         iTween.ScaleTo(ControlDiagramB, iTween.Hash("scale", Vector3.one * 0.1f * CS.player.currentNode.radius * 5f, "time", 1, "delay", 4));
     }
@@ -252,10 +252,10 @@ public class TutorialSequence : MonoBehaviour {
         CS.LockInput(TutorialClip12.length - 1f);
         CS.master.storeUI.CloseStore();
         
-        ControlDiagramY.transform.localScale = (Vector3.zero);
+        ControlDiagramY.transform.localScale = Vector3.zero;
         // Places the diagram above the captured node, one radius plus two units up, with the whole
         // position scaled by 0.9 toward the origin.
-        ControlDiagramY.transform.position = ((capturedNode.transform.position + (new Vector3(0f, 1f, 0f)) * capturedNode.radius + (new Vector3(0f, 2f, 0f))) * 0.9f);
+        ControlDiagramY.transform.position = (capturedNode.transform.position + new Vector3(0f, 1f, 0f) * capturedNode.radius + new Vector3(0f, 2f, 0f)) * 0.9f;
         ControlDiagramY.transform.LookAt(CS.player.transform);
         
         iTween.ScaleTo(ControlDiagramY, iTween.Hash("scale", Vector3.one * 1.2f * 5f, "time", 1, "delay", 3));
@@ -296,7 +296,7 @@ public class TutorialSequence : MonoBehaviour {
         else if (gameObject.transform.parent == null) { print("oh no!!!"); }
         // Target is an offset rotated by the player's rotation and added to the player's position
         // in world space.
-        iTween.MoveTo(virus, iTween.Hash("position", CS.player.transform.position + CS.player.transform.rotation * (new Vector3(0f, -0.6f, 0.5f)), "time", 1.5f, "islocal", false, "easetype", iTween.EaseType.easeInOutQuad));
+        iTween.MoveTo(virus, iTween.Hash("position", CS.player.transform.position + CS.player.transform.rotation * new Vector3(0f, -0.6f, 0.5f), "time", 1.5f, "islocal", false, "easetype", iTween.EaseType.easeInOutQuad));
         // Set together with the move so the crosshair distance matches the virus's new position.
         CS.virusCrosshairdist = 0.6f;
     }
