@@ -231,8 +231,8 @@ public class DataView : MonoBehaviour {
     private Vector3 GetPositionFromArrayCoords (int x, int y) {
         // Grid index maps to a square spanning three times the distance, centred on the view axis,
         // e.g. x 60 of 120 gives 0.
-        float xpos = ((float)x / (float)xNum - 0.5f) * 3f * zDist;
-        float ypos = ((float)y / (float)yNum - 0.5f) * 3f * zDist;
+        float xpos = ((float)x / xNum - 0.5f) * 3f * zDist;
+        float ypos = ((float)y / yNum - 0.5f) * 3f * zDist;
         
         return new Vector3(xpos, ypos, zDist);
     }

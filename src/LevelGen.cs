@@ -255,9 +255,9 @@ public GameObject linkPrefab;
 
 		// For level 1, safeDist is 2.67 and linkableDist is 6.5. For level 3, they are 6.67 and
 		// 8.5.
-		float safeDist = 8.0f/3.0f + ((float)(level-1))*2;
+		float safeDist = 8.0f/3.0f + (level-1)*2;
 		
-		float linkableDist = 6.5f + ((float)(level-1))*1;
+		float linkableDist = 6.5f + (level-1)*1;
 		int successes = 0;
 		for(int ii = 0; ii < num; ii =ii +1)
 		{

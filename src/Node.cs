@@ -238,11 +238,11 @@ public class Node : MonoBehaviour
 		if (moneyLevel > 0)
 		{
 			// Example: a level 2 node with bounty 6 and moneyLevel 2 gets 6 * 5 * 2 * 2 = 120.
-			bounty *= 5 * level * (float)moneyLevel;
+			bounty *= 5 * level * moneyLevel;
 			
 			MoneyMesh.SetActive(true);
 			// With moneyLevel 3 the scale is 3 * 0.5 / 3 = 0.5.
-			MoneyMesh.transform.localScale = Vector3.one * (float)moneyLevel * 0.5f / 3.0f;
+			MoneyMesh.transform.localScale = Vector3.one * moneyLevel * 0.5f / 3.0f;
 		}
 		
 		SecText.text = "Security: " + security;
@@ -286,7 +286,7 @@ public class Node : MonoBehaviour
 		
 		if (FortifiedMesh.activeSelf)
 		{
-			fortifyAngle += Time.deltaTime * 300.0f / (float)level;
+			fortifyAngle += Time.deltaTime * 300.0f / level;
 			FortifiedMesh.transform.rotation = Quaternion.Euler(fortifyAngle * 0.1311f, fortifyAngle * 0.4f, fortifyAngle * 0.247f) * fortifyAngleBase;
 		}
 		
@@ -313,7 +313,7 @@ public class Node : MonoBehaviour
 			
 				// neighbors and links are parallel lists: neighbors[r] is always the node at the
 				// far end of links[r]. Both lists must be added to and removed from together.
-				Packet p = CS.master.level.SpawnPacketFromPool(links[r].myContactPoint(this), Quaternion.identity, PacketPayload.None, 0, neighbors[r], links[r].myContactPoint(neighbors[r]), links[r]);
+				CS.master.level.SpawnPacketFromPool(links[r].myContactPoint(this), Quaternion.identity, PacketPayload.None, 0, neighbors[r], links[r].myContactPoint(neighbors[r]), links[r]);
 			
 				packetTimer += Random.Range(1.0f, 2.0f);
 			}
@@ -330,14 +330,14 @@ public class Node : MonoBehaviour
 						{
 							if (!l.otherNode(this).captured)
 							{
-								Packet p = CS.master.level.SpawnPacketFromPool(l.myContactPoint(this), Quaternion.identity, PacketPayload.SecIndicator, 0, l.otherNode(this), l.myContactPoint(l.otherNode(this)), l);
+								CS.master.level.SpawnPacketFromPool(l.myContactPoint(this), Quaternion.identity, PacketPayload.SecIndicator, 0, l.otherNode(this), l.myContactPoint(l.otherNode(this)), l);
 							}
 						}
 						else if (emittingAdjacency)
 						{
 							if (!l.otherNode(this).captured)
 							{
-								Packet p = CS.master.level.SpawnPacketFromPool(l.myContactPoint(this), Quaternion.identity, PacketPayload.HackIndicator, 0, l.otherNode(this), l.myContactPoint(l.otherNode(this)), l);
+								CS.master.level.SpawnPacketFromPool(l.myContactPoint(this), Quaternion.identity, PacketPayload.HackIndicator, 0, l.otherNode(this), l.myContactPoint(l.otherNode(this)), l);
 							}
 						}
 					}
@@ -480,7 +480,7 @@ public class Node : MonoBehaviour
 			{
 				if (neighbors[i].loggedIDs.Contains(id) == false)
 				{
-					Packet p = CS.master.level.SpawnPacketFromPool(links[i].myContactPoint(this), Quaternion.identity, PacketPayload.Virus, id, neighbors[i], links[i].myContactPoint(neighbors[i]), links[i]);
+					CS.master.level.SpawnPacketFromPool(links[i].myContactPoint(this), Quaternion.identity, PacketPayload.Virus, id, neighbors[i], links[i].myContactPoint(neighbors[i]), links[i]);
 				}
 			}
 		}
@@ -535,7 +535,7 @@ public class Node : MonoBehaviour
 			// nodes.
 			if ((neighbors[i].loggedIDs.Contains(id) == false) && !neighbors[i].captured)
 			{
-				Packet p = CS.master.level.SpawnPacketFromPool(links[i].myContactPoint(this), Quaternion.identity, PacketPayload.Alert, id, neighbors[i], links[i].myContactPoint(neighbors[i]), links[i]);
+				CS.master.level.SpawnPacketFromPool(links[i].myContactPoint(this), Quaternion.identity, PacketPayload.Alert, id, neighbors[i], links[i].myContactPoint(neighbors[i]), links[i]);
 			}
 		}
 	}

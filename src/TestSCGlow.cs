@@ -11,8 +11,7 @@ public class TestSCGlow : MonoBehaviour {
 	/// Hands the source frame to the glow renderer, then writes the result to destination.
 	/// </summary>
 	void OnRenderImage (RenderTexture source, RenderTexture destination) {
-		var result = source;
-		glow11.RenderGlow(result);
-		Graphics.Blit(result, destination);
+		glow11.RenderGlow(source);
+		Graphics.Blit(source, destination);
 	}
 }
