@@ -188,13 +188,13 @@ public GameObject linkPrefab;
 			Node n1 = null; //3
 			Node n2 = null; //2
 			
-			GameObject node0go2 = (GameObject)Instantiate(nodePrefab, pos1,Quaternion.Euler(0,Quaternion.LookRotation(-pos1).eulerAngles.y,0));
+			GameObject n1go = (GameObject)Instantiate(nodePrefab, pos1,Quaternion.Euler(0,Quaternion.LookRotation(-pos1).eulerAngles.y,0));
 
-			n1 = node0go2.GetComponent<Node>();
+			n1 = n1go.GetComponent<Node>();
 
-			GameObject node1go2 = (GameObject)Instantiate(nodePrefab, pos2,Quaternion.Euler(0,Quaternion.LookRotation(-pos2).eulerAngles.y,0));
+			GameObject n2go = (GameObject)Instantiate(nodePrefab, pos2,Quaternion.Euler(0,Quaternion.LookRotation(-pos2).eulerAngles.y,0));
 
-			n2 = node1go2.GetComponent<Node>();
+			n2 = n2go.GetComponent<Node>();
 			
 			n1.level = 3;
 			n1.radius = 3;
@@ -202,8 +202,8 @@ public GameObject linkPrefab;
 			n2.radius = 2;
 			
 			
-			node0go2.transform.localScale = new Vector3(3,3,3);
-			node1go2.transform.localScale = new Vector3(2,2,2);
+			n1go.transform.localScale = new Vector3(3,3,3);
+			n2go.transform.localScale = new Vector3(2,2,2);
 			
 
 			n1.moneyLevel = 2;
@@ -235,21 +235,21 @@ public GameObject linkPrefab;
 		float fwSpaceBuffer = 5;
 		float fwSpace = fwSpaceBuffer;
 
-		// m2 is the gap between money nodes after the first, and m2Sp is the countdown to the
-		// first one. Level 1 gives the first at the 5th node and then one every 8 nodes.
-		float m2 = 8;
+		// moneySpacing is the gap between money nodes after the first, and moneyCountdown counts
+		// down to the first one. Level 1 gives the first at the 5th node and then one every 8 nodes.
+		float moneySpacing = 8;
 		if (level == 2)
 		{
-			m2 = 4;
+			moneySpacing = 4;
 		}
 		if(level == 3)
 		{
-			m2 = 3;
+			moneySpacing = 3;
 		}
-		float m2Sp = 5;
+		float moneyCountdown = 5;
 		if (level == 2)
 		{
-			m2Sp = 2;
+			moneyCountdown = 2;
 		}
 
 
@@ -413,11 +413,11 @@ public GameObject linkPrefab;
 				{
 				
 				
-					GameObject nodego2 = (GameObject)Instantiate(nodePrefab, pos,Quaternion.Euler(0,Quaternion.LookRotation(-pos).eulerAngles.y,0));
+					GameObject nodego = (GameObject)Instantiate(nodePrefab, pos,Quaternion.Euler(0,Quaternion.LookRotation(-pos).eulerAngles.y,0));
 				
-					n = nodego2.GetComponent<Node>();
+					n = nodego.GetComponent<Node>();
 					n.level = level;
-					nodego2.transform.localScale = new Vector3(2,2,2);
+					nodego.transform.localScale = new Vector3(2,2,2);
 					n.radius = 2;
 
 
@@ -445,10 +445,10 @@ public GameObject linkPrefab;
 				else if(level == 3)
 				{
 			
-					GameObject nodego2 = (GameObject)Instantiate(nodePrefab, pos,Quaternion.Euler(0,Quaternion.LookRotation(-pos).eulerAngles.y,0));
-					n = nodego2.GetComponent<Node>();
+					GameObject nodego = (GameObject)Instantiate(nodePrefab, pos,Quaternion.Euler(0,Quaternion.LookRotation(-pos).eulerAngles.y,0));
+					n = nodego.GetComponent<Node>();
 					n.level = level;
-					nodego2.transform.localScale = new Vector3(3,3,3);
+					nodego.transform.localScale = new Vector3(3,3,3);
 					n.radius = 3;
 					n.emittingFirewall = true;
 					n.internalFirewall = true;
@@ -456,10 +456,10 @@ public GameObject linkPrefab;
 				}else if(level == 4)
 				{
 					
-					GameObject nodego2 = (GameObject)Instantiate(nodePrefab, pos,Quaternion.Euler(0,Quaternion.LookRotation(-pos).eulerAngles.y,0));
-					n = nodego2.GetComponent<Node>();
+					GameObject nodego = (GameObject)Instantiate(nodePrefab, pos,Quaternion.Euler(0,Quaternion.LookRotation(-pos).eulerAngles.y,0));
+					n = nodego.GetComponent<Node>();
 					n.level = level;
-					nodego2.transform.localScale = new Vector3(5,5,5);
+					nodego.transform.localScale = new Vector3(5,5,5);
 					n.radius = 5;
 					n.emittingFirewall = true;
 					n.internalFirewall = true;
@@ -467,10 +467,10 @@ public GameObject linkPrefab;
 
 				}else
 				{
-					GameObject nodego2 = (GameObject)Instantiate(nodePrefab, pos,Quaternion.Euler(0,Quaternion.LookRotation(-pos).eulerAngles.y,0));
-					n = nodego2.GetComponent<Node>();
+					GameObject nodego = (GameObject)Instantiate(nodePrefab, pos,Quaternion.Euler(0,Quaternion.LookRotation(-pos).eulerAngles.y,0));
+					n = nodego.GetComponent<Node>();
 					n.level = level;
-					nodego2.transform.localScale = new Vector3(15,15,15);
+					nodego.transform.localScale = new Vector3(15,15,15);
 					n.radius = 15;
 					n.emittingFirewall = true;
 					n.internalFirewall = true;
@@ -481,15 +481,15 @@ public GameObject linkPrefab;
 			
 				//decide stuff
 				
-				m2Sp -= 1;
+				moneyCountdown -= 1;
 				// Only levels 1 and 2 can hold money. A level 2 node needs an internal firewall,
 				// and if it has none the countdown keeps dropping until one comes up.
-				if(m2Sp <= 0 && level < 3)
+				if(moneyCountdown <= 0 && level < 3)
 				{
 					if(level < 2 || n.internalFirewall)
 					{
 						n.moneyLevel = 1;
-						m2Sp += m2;
+						moneyCountdown += moneySpacing;
 					}
 					
 				}

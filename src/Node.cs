@@ -421,12 +421,12 @@ public class Node : MonoBehaviour
 	
 	public void SpawnWorm ()
 	{
-		GameObject a = (GameObject)Instantiate(WormPrefab, transform.position, Quaternion.identity);
+		GameObject w = (GameObject)Instantiate(WormPrefab, transform.position, Quaternion.identity);
 		
-		Worm ag = a.GetComponent<Worm>();
-		ag.currentNode = this;
+		Worm worm = w.GetComponent<Worm>();
+		worm.currentNode = this;
 		
-		residentWorm = ag;
+		residentWorm = worm;
 	}
 	
 	public void InstallVirus ()
@@ -548,7 +548,7 @@ public class Node : MonoBehaviour
 	{
 		security = baseSecurity;
 		
-		int x = 0;
+		int emittingNeighbors = 0;
 		
 		foreach (Node n in neighbors)
 		{
@@ -559,13 +559,13 @@ public class Node : MonoBehaviour
 		
 			if (n.emittingFirewall)
 			{
-				x++;
+				emittingNeighbors++;
 			}
 		}
 	
 		if (alerted)
 		{
-			security += x;
+			security += emittingNeighbors;
 		}
 	}
 	
