@@ -33,7 +33,7 @@ public class DataView : MonoBehaviour {
     /// <summary>
     /// Grid of the letter currently occupying each cell, or null when empty.
     /// </summary>
-    private LinkedListNode<DataViewLetterData>[,] array;
+    private LinkedListNode<DataViewLetterData>[,] grid;
     
     private int lineLengthAvg = 20;
     private int lineLengthVariation = 10;
@@ -44,7 +44,7 @@ public class DataView : MonoBehaviour {
     private float zDist = 50f;
     
     void Awake () {
-        array = new LinkedListNode<DataViewLetterData>[xNum, yNum];
+        grid = new LinkedListNode<DataViewLetterData>[xNum, yNum];
         InitPools();
     }
 
@@ -58,7 +58,7 @@ public class DataView : MonoBehaviour {
 	/// itself are recreated.
 	/// </summary>
 	public void Reset () {
-	   array = new LinkedListNode<DataViewLetterData>[xNum, yNum];
+	   grid = new LinkedListNode<DataViewLetterData>[xNum, yNum];
 	   foreach (DataViewLetterData letterdata in letters) {
 	       letterdata.letter.SetActive(false);
 	   }
@@ -120,10 +120,10 @@ public class DataView : MonoBehaviour {
         line.yIndex -= 1;
         // Cell 0 is never drawn; a line that reaches it simply ends.
         if (line.yIndex > 0) {
-            if (array[line.xIndex, line.yIndex] != null) {
+            if (grid[line.xIndex, line.yIndex] != null) {
                 // A cell still occupied is recycled before the new letter is placed, so each cell
                 // holds at most one letter.
-                KillLetterDataInPool(array[line.xIndex, line.yIndex]);
+                KillLetterDataInPool(grid[line.xIndex, line.yIndex]);
             }
             
             // Life is 13 to 17 ticks: average 15 minus half of variation 5 (2 in integer division)
@@ -153,7 +153,7 @@ public class DataView : MonoBehaviour {
             line.yIndex = (int)(spawnPoint.y * ((yNum - lineLengthAvg) / 2) + (yNum - lineLengthAvg) / 2) + lineLengthAvg;
             // Retries up to 100 times to avoid starting on a cell where another line's lead letter
             // is; after that the last point is kept.
-            if (array[line.xIndex, line.yIndex] == null || !array[line.xIndex, line.yIndex].Value.leadLetter) {
+            if (grid[line.xIndex, line.yIndex] == null || !grid[line.xIndex, line.yIndex].Value.leadLetter) {
                 break;
             }
         }
@@ -246,8 +246,8 @@ public class DataView : MonoBehaviour {
         
         DataViewLetterData letterdata = node.Value;
         // A stolen letter leaves its old cell.
-        if (array[letterdata.x, letterdata.y] == node) {
-            array[letterdata.x, letterdata.y] = null;
+        if (grid[letterdata.x, letterdata.y] == node) {
+            grid[letterdata.x, letterdata.y] = null;
         }
         letterdata.ticksLeft = ticksToLive;
         letterdata.leadLetter = true;
@@ -257,14 +257,14 @@ public class DataView : MonoBehaviour {
         letterdata.x = x;
         letterdata.y = y;
         
-        array[x, y] = node;
+        grid[x, y] = node;
         
         return letterdata;
     }
     
     private void KillLetterDataInPool (LinkedListNode<DataViewLetterData> node) {
         // Clears the grid cell first so no stale reference points at the recycled letter.
-        array[node.Value.x, node.Value.y] = null;
+        grid[node.Value.x, node.Value.y] = null;
         
         letters.Remove(node);
         letters.AddLast(node);

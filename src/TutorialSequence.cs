@@ -168,9 +168,9 @@ public class TutorialSequence : MonoBehaviour {
         
         // Direction from the origin to the current node, flattened onto the ground plane; the
         // diagram is placed 0.8 radii along it and 0.4 radii up from the player.
-        Vector3 pointer = new Vector3(CS.player.currentNode.transform.position.x, 0f, CS.player.currentNode.transform.position.z);
+        Vector3 flatDirection = new Vector3(CS.player.currentNode.transform.position.x, 0f, CS.player.currentNode.transform.position.z);
         ControlDiagramB.transform.localScale = Vector3.zero;
-        ControlDiagramB.transform.position = CS.player.transform.position + pointer.normalized * CS.player.currentNode.radius * 0.8f + new Vector3(0f, .4f, 0f) * CS.player.currentNode.radius;
+        ControlDiagramB.transform.position = CS.player.transform.position + flatDirection.normalized * CS.player.currentNode.radius * 0.8f + new Vector3(0f, .4f, 0f) * CS.player.currentNode.radius;
         ControlDiagramB.transform.LookAt(CS.player.transform);
         // The diagram starts at zero scale and grows to half the node radius after a four second
         // delay, e.g. radius 2 gives scale 1.
@@ -194,7 +194,7 @@ public class TutorialSequence : MonoBehaviour {
         // Waits one second less than the clip so highlights for nodes of level 2 and above appear
         // just before the narration ends.
         yield return new WaitForSeconds(TutorialClip7.length - 1f);
-        DeployLevel34NodeHighlights();
+        DeployHigherLevelNodeHighlights();
     }
     
     IEnumerator FireSecondHackPhaseStart () {
@@ -229,9 +229,9 @@ public class TutorialSequence : MonoBehaviour {
         CS.player.audio.VoiceSource.Play();
         CS.LockInput(TutorialClip10.length - 2f);
         
-        Vector3 pointer = new Vector3(CS.player.currentNode.transform.position.x, 0f, CS.player.currentNode.transform.position.z);
+        Vector3 flatDirection = new Vector3(CS.player.currentNode.transform.position.x, 0f, CS.player.currentNode.transform.position.z);
         ControlDiagramB.transform.localScale = Vector3.zero;
-        ControlDiagramB.transform.position = CS.player.transform.position + pointer.normalized * CS.player.currentNode.radius * 0.8f + new Vector3(0f, .4f, 0f) * CS.player.currentNode.radius;
+        ControlDiagramB.transform.position = CS.player.transform.position + flatDirection.normalized * CS.player.currentNode.radius * 0.8f + new Vector3(0f, .4f, 0f) * CS.player.currentNode.radius;
         ControlDiagramB.transform.LookAt(CS.player.transform);
         iTween.ScaleTo(ControlDiagramB, iTween.Hash("scale", Vector3.one * 0.1f * CS.player.currentNode.radius * 5f, "time", 1, "delay", 4));
     }
@@ -315,13 +315,12 @@ public class TutorialSequence : MonoBehaviour {
         }
     }
     
-    public void DeployLevel34NodeHighlights () {
+    public void DeployHigherLevelNodeHighlights () {
         GameObject[] allNodes = GameObject.FindGameObjectsWithTag("node");
         
         for (int i = 0; i < allNodes.Length; i++) {
             Node eNode = allNodes[i].GetComponent<Node>();
             if (eNode != null) {
-                // Includes every node of level 2 and higher, not only levels 3 and 4.
                 if (eNode.level >= 2) {
                     eNode.NodeHighlight.SetActive(true);
                     iTween.ScaleTo(eNode.NodeHighlight, iTween.Hash("scale", Vector3.one * 3.65f, "time", 1, "islocal", true));
