@@ -171,7 +171,7 @@ public GameObject linkPrefab;
 			
 
 			
-			pos2 = offsetRotation * new Vector3(0,0,1)*(distance); // second node
+			pos2 = offsetRotation * Vector3.forward*distance; // second node
 
 			sanity -= 1;
 
@@ -360,7 +360,7 @@ public GameObject linkPrefab;
 
 					// Keeps level 4 nodes within 70 degrees horizontally of +Z, the forward
 					// direction.
-					if(Vector3.Angle(new Vector3(0,0,1), new Vector3(pos.x,0,pos.z)) > 70)
+					if(Vector3.Angle(Vector3.forward, new Vector3(pos.x,0,pos.z)) > 70)
 					{
 						acceptable = false;
 					}
@@ -369,7 +369,7 @@ public GameObject linkPrefab;
 				}
 				if(level > 4)
 				{
-					pos = new Vector3(0,0,1)*distance*1.2f;
+					pos = Vector3.forward*distance*1.2f;
 				}
 
 

@@ -373,7 +373,7 @@ public class Node : MonoBehaviour
 		{
 			internalFirewall = false;
 		
-			MainMesh.renderer.material.color = new Color(0, 1, 0);
+			MainMesh.renderer.material.color = Color.green;
 		
 			SyncSurroundings();
 		}
